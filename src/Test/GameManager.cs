@@ -140,6 +140,8 @@ namespace Test
             OnPlayerDie = new Notification(NotificationTypes.onplayerdie);
             NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(StartManager),
                 NotificationTypes.onstartgame);
+            NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(OnCharacterSelected),
+                NotificationTypes.oncharacterselected);
             ChangeCharacter();
             ChangeBackground((int)dragonCharacter);
             if(GameDataSingleton.GetInstance.Tutorial == 1)
@@ -150,6 +152,12 @@ namespace Test
             {
                 Tutorial = false;
             }
+        }
+
+        private void OnCharacterSelected(Notification note)
+        {
+            ChangeCharacter();
+            ChangeBackground((int)dragonCharacter);
         }
 
         public void SetLevelParameters()

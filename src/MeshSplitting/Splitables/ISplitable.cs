@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace MeshSplitting.Splitables {
+	public interface ISplitable {
+		void Split(Transform splitTransform);
+	}
+}

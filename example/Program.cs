@@ -27,6 +27,8 @@ public static class Program {
 	public static GameObject Build(string scene){
 		switch(scene){
 			case "game": return GameScene.Build();
+			case "mesh": return MeshScene.Build();
+			case "effects": return EffectsScene.Build();
 			default: throw new ArgumentException("unknown scene " + scene);
 		}
 	}

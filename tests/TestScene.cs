@@ -21,7 +21,29 @@ public static class TestScene {
 		for(int i = 0; i < count; i++) Host.Frame();
 	}
 
+	/// Runs frames until the condition holds after one; false when it never did within maxFrames.
+	public static bool RunUntil(System.Func<bool> condition, int maxFrames){
+		for(int i = 0; i < maxFrames; i++){
+			Host.Frame();
+			if(condition()) return true;
+		}
+		return false;
+	}
+
 	public static T Get<T>(string objectName){
 		return Commands.Find(objectName).GetComponent<T>();
+	}
+
+	public static bool Active(string objectName){
+		return Host.SceneObjects().Exists(go => go.name == objectName && go.activeInHierarchy);
+	}
+
+	public static int Count(string objectName){
+		return Host.SceneObjects().FindAll(go => go.name == objectName).Count;
+	}
+
+	/// A private serialized field, as the inspector shows it.
+	public static T Field<T>(object target, string name){
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 	}
 }

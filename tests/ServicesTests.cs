@@ -9,18 +9,6 @@ using Xunit;
 
 public class ServicesTests {
 
-	static string Output(Action call){
-		TextWriter console = Console.Out;
-		StringWriter text = new StringWriter();
-		Console.SetOut(text);
-		try {
-			call();
-		} finally {
-			Console.SetOut(console);
-		}
-		return text.ToString().Trim();
-	}
-
 	static int Count(string text, string part){
 		return text.Split(part).Length - 1;
 	}
@@ -131,7 +119,7 @@ public class ServicesTests {
 	public void InitializeAdsChecksTheHeyZapIdsAndListens(string id, bool enabled, string warning){
 		AdsManager ads = Ads(false);
 		ads.hzIds = new[] { new AdsManager.HeyzapID { name = "main", id = id, isEnabled = enabled } };
-		Assert.Equal(warning, Output(ads.InitializeAds));
+		Assert.Equal(warning, TestScene.Output(ads.InitializeAds));
 		Assert.NotNull(LabCave.Bridge.InterstitialAdDisplayListenerDelegate);
 		Assert.NotNull(LabCave.Bridge.IncentivizedAdDisplayListenerDelegate);
 		Assert.NotNull(LabCave.Bridge.BannerAdDisplayListenerDelegate);
@@ -168,7 +156,7 @@ public class ServicesTests {
 		string got = "";
 		NotificationCenter.defaultCenter.addListener(note => got += note.type, NotificationTypes.ongrantfreecoins);
 		NotificationCenter.defaultCenter.addListener(note => got += note.type, NotificationTypes.oncontinueforfreetrue);
-		Assert.Equal(printed, Output(() => LabCave.Bridge.IncentivizedAdDisplayListenerDelegate(state, tag)));
+		Assert.Equal(printed, TestScene.Output(() => LabCave.Bridge.IncentivizedAdDisplayListenerDelegate(state, tag)));
 		Assert.Equal(posted, got);
 	}
 
@@ -211,21 +199,21 @@ public class ServicesTests {
 		Func<bool> show = rewarded ? AdsManagerAdMob.showAdMobRewardedAd : AdsManagerAdMob.showAdMobInterstitialAd;
 		bool shown = true;
 
-		Assert.Equal(1, Count(Output(request), failed));
+		Assert.Equal(1, Count(TestScene.Output(request), failed));
 		object first = Ad(rewarded);
-		string log = Output(() => shown = show());
+		string log = TestScene.Output(() => shown = show());
 		Assert.False(shown);
 		Assert.True(Count(log, "Request admob") == 1 && Count(log, failed) == 1, log);
 
 		object ad = Ad(rewarded);
 		Raise(ad, "OnAdOpening");
-		log = Output(() => shown = show());
+		log = TestScene.Output(() => shown = show());
 		Assert.False(shown);
 		Assert.True(log.Contains("Otro anuncio") && !log.Contains("Request"), log);
-		log = Output(() => Raise(ad, "OnAdClosed"));
+		log = TestScene.Output(() => Raise(ad, "OnAdClosed"));
 		Assert.True(Count(log, "Request admob") == 1 && Count(log, failed) == 1, log);
-		if(!rewarded) Assert.Equal("", Output(() => { Raise(first, "OnAdClosed"); Raise(ad, "OnAdClosed"); }));
-		Assert.Equal(1, Count(Output(() => show()), "Request admob"));
+		if(!rewarded) Assert.Equal("", TestScene.Output(() => { Raise(first, "OnAdClosed"); Raise(ad, "OnAdClosed"); }));
+		Assert.Equal(1, Count(TestScene.Output(() => show()), "Request admob"));
 	}
 
 	[Theory]
@@ -236,7 +224,7 @@ public class ServicesTests {
 		File.Delete("PlayerPrefs.txt");
 		GameDataSingleton data = GameDataSingleton.GetInstance;
 		data.GameCenterAuth = auth;
-		string sent = Output(() => {
+		string sent = TestScene.Output(() => {
 			ChallengesManager.UpdateLeaderBoard(42);
 			for(int i = 0; i < 5; i++) ChallengesManager.GetInstance.UnlockAchievement(i);
 			ChallengesManager.GetInstance.UnlockAchievement(0);

@@ -7,10 +7,11 @@ using Xunit;
 /// Builds a scene with the example's own scene code, on fresh saved data, as the program starts it.
 public static class TestScene {
 
-	public static GameObject Start(string scene, int tutorial = 0){
+	public static GameObject Start(string scene, int tutorial = 0, System.Action<GameDataSingleton> savedData = null){
 		Host.Reset();
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.SetInt("Tutorial", tutorial);
+		if(savedData != null) savedData(GameDataSingleton.GetInstance);
 		UnityEngine.Random.InitState(1);
 		GameObject root = Program.Build(scene);
 		root.SetActive(true);
@@ -40,6 +41,19 @@ public static class TestScene {
 
 	public static int Count(string objectName){
 		return Host.SceneObjects().FindAll(go => go.name == objectName).Count;
+	}
+
+	/// What the call prints.
+	public static string Output(System.Action call){
+		System.IO.TextWriter console = System.Console.Out;
+		System.IO.StringWriter text = new System.IO.StringWriter();
+		System.Console.SetOut(text);
+		try {
+			call();
+		} finally {
+			System.Console.SetOut(console);
+		}
+		return text.ToString().Trim();
 	}
 
 	/// A private serialized field, as the inspector shows it.

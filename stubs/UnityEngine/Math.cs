@@ -251,7 +251,8 @@ namespace UnityEngine {
 		/// Host-facing: makes the numbers that follow repeatable.
 		public static void InitState(int seed){ generator = new System.Random(seed); }
 
-		public static float value { get { return (float)generator.NextDouble(); } }
+		/// Between 0 and 1, both inclusive.
+		public static float value { get { return (float)(generator.Next() / (double)(int.MaxValue - 1)); } }
 
 		/// Both ends inclusive.
 		public static float Range(float min, float max){ return min + (max - min) * value; }

@@ -198,7 +198,7 @@ namespace UnityEngine {
 				else if(t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
 				else if(typeof(Object).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface) continue;
 				else if(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(t));
-				else if(t.IsClass && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
+				else if(t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(target, Activator.CreateInstance(t));
 			}
 		}
 
@@ -206,7 +206,7 @@ namespace UnityEngine {
 			List<FieldInfo> fields = new List<FieldInfo>();
 			for(Type t = type; t != null && t != typeof(Object); t = t.BaseType){
 				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)){
-					if(f.IsInitOnly || f.IsNotSerialized) continue;
+					if(f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					if(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) fields.Add(f);
 				}
 			}

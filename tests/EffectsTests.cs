@@ -197,9 +197,9 @@ public class EffectsTests {
 		guide.gameObject.SendMessage("Curve", angle);
 
 		Vector3 center = new Vector3(x, y, z);
-		Assert.True(Vector3.Distance(center, guide.transform.position) < 1e-3f, guide.transform.position.ToString());
+		Assert.True((center - guide.transform.position).magnitude < 1e-3f, guide.transform.position.ToString());
 		Assert.Equal(x == 9f ? 0 : 9, guide.vs.Count);
-		foreach(Vector3 v in guide.vs) Assert.Equal(0.2f, Vector3.Distance(center, v), 3);
+		foreach(Vector3 v in guide.vs) Assert.Equal(0.2f, (center - v).magnitude, 3);
 	}
 
 	// With a list: TOut of every direct child having TFind, and null back. Without: null when no child has it.

@@ -120,7 +120,6 @@ namespace UnityEngine {
 		public int maxParticles = 1000;
 
 		public bool isPlaying { get; private set; }
-		public int particleCount { get { return particles.Length; } }
 		public void Play(){ isPlaying = true; }
 
 		public int GetParticles(Particle[] buffer){

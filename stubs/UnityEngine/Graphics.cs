@@ -242,9 +242,7 @@ namespace UnityEngine {
 	public enum RenderTextureFormat { ARGB32, RGB565 }
 
 	public static class Graphics {
-		public static int blitCount;
-
-		public static void Blit(Texture source, RenderTexture dest, Material mat){ blitCount++; }
+		public static void Blit(Texture source, RenderTexture dest, Material mat){ }
 	}
 
 	public static class Gizmos {
@@ -282,7 +280,6 @@ namespace UnityEngine {
 			return new Vector3((p.x / (p.z * Tan * Aspect) + 1f) * 0.5f * Screen.width, (p.y / (p.z * Tan) + 1f) * 0.5f * Screen.height, p.z);
 		}
 
-		public int commandBufferCount { get { return commandBuffers.Count; } }
 		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer){ commandBuffers.Add(buffer); }
 		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer){ commandBuffers.Remove(buffer); }
 		public void RemoveAllCommandBuffers(){ commandBuffers.Clear(); }

@@ -55,7 +55,6 @@ namespace UnityEngine {
 		}
 		public static Vector3 Scale(Vector3 a, Vector3 b){ return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t){ t = Mathf.Clamp01(t); return a + (b - a) * t; }
-		public static float Distance(Vector3 a, Vector3 b){ return (a - b).magnitude; }
 		public static Vector3 Min(Vector3 a, Vector3 b){ return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
 		public static Vector3 Max(Vector3 a, Vector3 b){ return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 
@@ -188,7 +187,6 @@ namespace UnityEngine {
 		public static float Sqrt(float f){ return (float)Math.Sqrt(f); }
 		public static float Abs(float f){ return Math.Abs(f); }
 		public static float Max(float a, float b){ return a > b ? a : b; }
-		public static float Min(float a, float b){ return a < b ? a : b; }
 		public static float Clamp(float value, float min, float max){ return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max){ return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value){ return Clamp(value, 0f, 1f); }
@@ -285,10 +283,6 @@ namespace UnityEngine {
 		public Keyframe[] keys;
 
 		public AnimationCurve(params Keyframe[] keys){ this.keys = keys; }
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd){
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 
 		public float Evaluate(float time){
 			if(keys.Length == 0) return 0f;

@@ -77,7 +77,7 @@ namespace UnityEngine {
 		public static int height { get { return 1280; } }
 	}
 
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, IPhonePlayer, Android }
+	public enum RuntimePlatform { IPhonePlayer, Android }
 
 	public static class Application {
 		/// The game's target, so the store paths stay in force.
@@ -129,7 +129,6 @@ namespace UnityEngine {
 		public static void SetInt(string key, int value){ Values[key] = value.ToString(CultureInfo.InvariantCulture); }
 		public static void SetFloat(string key, float value){ Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 		public static void SetString(string key, string value){ Values[key] = value; }
-		public static bool HasKey(string key){ return Values.ContainsKey(key); }
 		public static void DeleteAll(){ Values.Clear(); }
 
 		public static void Save(){

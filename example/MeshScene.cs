@@ -15,6 +15,7 @@ public static class MeshScene {
 		// Cut's cube is cut on Space by the world plane y = 0 through its centre (normal parameters 0,0: normal up).
 		Cut cut = Cube(scene, "Cut", new Vector3(-3f, 0f, 0f), Vector3.one).AddComponent<Cut>();
 		cut.planePoint = cut.transform.position;
+		cut.mat = cut.GetComponent<MeshRenderer>().sharedMaterial;
 
 		// On Space SplitNow splits each bar by a plane through its own point turned at random; both bars cross
 		// that point, so every such plane cuts them.

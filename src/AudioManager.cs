@@ -16,6 +16,12 @@ public class AudioManager : MonoBehaviour {
 
 	private void Awake()
 	{
+		if(GameDataSingleton.GetInstance.audioManager != null && GameDataSingleton.GetInstance.audioManager != this)
+		{
+			Destroy(this.gameObject);
+			return;
+		}
+
 		if(sourceMusic == null)
 		{
 			sourceMusic = GetComponent<AudioSource> ();

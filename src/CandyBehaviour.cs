@@ -107,7 +107,7 @@ public class CandyBehaviour : MonoBehaviour {
 			{
 				float factor = animSwitch.Evaluate(time / transitionTime);
 
-				UpdateMaterial(time / transitionTime);
+				UpdateMaterial(1f - time / transitionTime);
 
 				time += Time.deltaTime;
 				yield return null;

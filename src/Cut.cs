@@ -30,23 +30,27 @@ public class Cut : MonoBehaviour {
 				GameObject obj = new GameObject();
 				MeshFilter m = obj.AddComponent<MeshFilter>();
 				m.mesh = mesh1;
-				obj.AddComponent<MeshRenderer>();
+				obj.AddComponent<MeshRenderer>().sharedMaterial = mat;
 				obj.AddComponent<Cut>();
 				obj.GetComponent<Cut>().planeNormalParameters = planeNormalParameters;
 				obj.GetComponent<Cut>().planePoint = planePoint;
+				obj.GetComponent<Cut>().mat = mat;
 				obj.transform.position = transform.position;
 				obj.transform.rotation = transform.rotation;
+				obj.transform.localScale = transform.lossyScale;
 			}
 			if(mesh2 != null){
 				GameObject obj = new GameObject();
 				MeshFilter m = obj.AddComponent<MeshFilter>();
 				m.mesh = mesh2;			
-				obj.AddComponent<MeshRenderer>();
+				obj.AddComponent<MeshRenderer>().sharedMaterial = mat;
 				obj.AddComponent<Cut>();
 				obj.GetComponent<Cut>().planeNormalParameters = planeNormalParameters;
 				obj.GetComponent<Cut>().planePoint = planePoint;
+				obj.GetComponent<Cut>().mat = mat;
 				obj.transform.position = transform.position;
 				obj.transform.rotation = transform.rotation;
+				obj.transform.localScale = transform.lossyScale;
 			}
 			// The original is removed even when one half is null, so a mesh entirely on one side
 			// is replaced by a single copy.
@@ -281,8 +285,8 @@ public class Cut : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Chains segment pairs into an outline by matching endpoints with Vector3 ==, which tolerates
-	/// tiny differences. It then fills the outline and returns a flat triangle list in world space.
+	/// Chains segment pairs into outlines by matching endpoints with Vector3 ==, which tolerates
+	/// tiny differences. It then fills each outline and returns a flat triangle list in world space.
 	/// </summary>
 	List<Vector3> SortCutPoints(List<Vector3> vs){
 		print(vs.Count);
@@ -297,13 +301,16 @@ public class Cut : MonoBehaviour {
 		sort.Add(current);
 		int next=0;
 		int count=0;
-		while(vs.Count > 2 && count < 100){
+		// count is the segments tried since the last match: once all have been tried, this outline has
+		// closed, and the segments left form other outlines.
+		while(vs.Count > 2 && count < vs.Count/2){
 			if(vs[next] == current){
 				sort.Add(vs[next+1]);
 				current = vs[next+1];
 				vs.RemoveAt(next+1);
 				vs.RemoveAt(next);
 				next=0; 
+				count=0;
 			}
 			else if(vs[next+1] == current){
 				sort.Add(vs[next]);
@@ -311,14 +318,16 @@ public class Cut : MonoBehaviour {
 				vs.RemoveAt(next+1);
 				vs.RemoveAt(next);
 				next=0;
+				count=0;
 			}
 			else{
 				next +=2;
 				next%=vs.Count;
+				count ++;
 			}
-			count ++;
 		}
-		if(count >= 100) return sort;
+		// A closed outline with segments left over ended on first again.
+		if(current == first) sort.RemoveAt(sort.Count-1);
 
 		// tessel is perpendicular to the normal, and tbitan completes the in-plane basis used to
 		// flatten the outline into 2D.
@@ -351,6 +360,7 @@ public class Cut : MonoBehaviour {
 				posmesh.Add(sort[indices[i+2]]);
 			}
 		}
+		if(vs.Count > 2) posmesh.AddRange(SortCutPoints(vs));
 		return posmesh;
 	}
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 public class Example : MonoBehaviour 
 {
 	public Vector2[] vertices2D;
+	private Mesh msh;
 	
 	/// <summary>
 	/// Rebuilds the mesh every frame from vertices2D in the XY plane. This needs a MeshFilter on
@@ -19,8 +20,9 @@ public class Example : MonoBehaviour
 			vertices[i] = new Vector3(vertices2D[i].x, vertices2D[i].y, 0);
 		}
 		
-		// Create the mesh
-		Mesh msh = new Mesh();
+		// Create the mesh, in place of last frame's
+		Destroy(msh);
+		msh = new Mesh();
 		msh.vertices = vertices;
 		msh.triangles = indices;
 		msh.RecalculateNormals();

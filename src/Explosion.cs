@@ -14,6 +14,7 @@ public class Explosion : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.A))
         { 
+            center = Vector3.zero;
             for (int i = 0; i < GetComponent<MeshFilter>().mesh.vertices.Length; i++)
             {
                 center += GetComponent<MeshFilter>().mesh.vertices[i];

@@ -108,7 +108,7 @@ public class GuideScript : MonoBehaviour
         for (int i = 0; i < numberSegments + 1; i++)
         {
             float auxAngle = angle - 1f * lengthTube * i / (numberSegments + 1);
-            auxAngle %= 2;
+            auxAngle = (auxAngle % 2 + 2) % 2;
             auxAngle--;
             Curve(auxAngle);
         }

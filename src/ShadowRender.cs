@@ -7,6 +7,7 @@ public class ShadowRender : MonoBehaviour
     [SerializeField]
     private Camera cam;
 	private CommandBuffer commandBuffer;
+	private CommandBuffer releaseBuffer;
 	private MeshRenderer tubeRenderer;
 	private int rtInt;
 
@@ -20,6 +21,8 @@ public class ShadowRender : MonoBehaviour
 	{
 		if (commandBuffer != null && cam != null)
 			cam.RemoveCommandBuffer(CameraEvent.BeforeForwardOpaque, commandBuffer);
+		if (releaseBuffer != null && cam != null)
+			cam.RemoveCommandBuffer(CameraEvent.AfterEverything, releaseBuffer);
 	}
 
 	void OnEnable()
@@ -41,7 +44,7 @@ public class ShadowRender : MonoBehaviour
 			return;
 		}
 
-		cam.RemoveAllCommandBuffers();
+		Cleanup();
 
         commandBuffer = new CommandBuffer();
 		commandBuffer.name = "Shadow Render";
@@ -53,8 +56,10 @@ public class ShadowRender : MonoBehaviour
 
 		commandBuffer.DrawRenderer(tubeRenderer, mat);
 
-		// cleanup
-		commandBuffer.ReleaseTemporaryRT(rtInt);
+		// cleanup, once the camera has rendered all that samples the texture
+		releaseBuffer = new CommandBuffer();
+		releaseBuffer.ReleaseTemporaryRT(rtInt);
+		cam.AddCommandBuffer(CameraEvent.AfterEverything, releaseBuffer);
 
         cam.AddCommandBuffer(CameraEvent.BeforeForwardOpaque, commandBuffer);
 	}

@@ -108,6 +108,17 @@ public class EffectsTests {
 		Assert.InRange(easing, rest * 1.1f, held * 0.9f);
 	}
 
+	// From angle 0 the rings behind the head have negative angles: they wrap round onto the arcs too.
+	[Fact]
+	public void GuideTubeKeepsEveryRingFromAStartAtAngleZero(){
+		TestScene.Start("effects");
+		TestScene.Get<GuideScript>("Guide").angle = 0f;
+		for(int i = 0; i < 30; i++){
+			TestScene.Frames(1);
+			Assert.Equal(99, Vertices("GuideTube").Length);
+		}
+	}
+
 	static float Step(GuideScript guide){
 		float angle = guide.angle;
 		TestScene.Frames(1);

@@ -1,6 +1,7 @@
 using System.Reflection;
 using Test;
 using UnityEngine;
+using UnityEngine.Rendering;
 using Xunit;
 
 /// The rules a round rests on, and the world around it in the game scene.
@@ -155,13 +156,29 @@ public class GameRulesTests {
 		TestScene.Frames(2);
 		GameManager gameManager = GameManager.Instance;
 
-		UnityEngine.Rendering.CommandBuffer[] buffers = TestScene.Get<Camera>("Main Camera").GetCommandBuffers(UnityEngine.Rendering.CameraEvent.BeforeForwardOpaque);
+		CommandBuffer[] buffers = TestScene.Get<Camera>("Main Camera").GetCommandBuffers(CameraEvent.BeforeForwardOpaque);
 		Assert.Single(buffers);
 		Assert.Contains("DrawRenderer Dragon", buffers[0].commands);
 
 		Vector3 lineStart = TestScene.Get<LevelEditor>("LevelEditor").mesh.vertices[0];
 		Vector3 levelStart = gameManager.initialCenter + MathHelper.Curve(gameManager.offsetTime, gameManager.sphereParameters[0].radius);
 		Assert.True((lineStart - levelStart).magnitude < 1e-4f);
+	}
+
+	// Another effect's buffer stays; the shadow texture is released only once the camera has rendered all.
+	[Fact]
+	public void TheShadowBufferReplacesOnlyItselfAndItsTextureLastsTheFrame(){
+		TestScene.Start("game");
+		Camera cam = TestScene.Get<Camera>("Main Camera");
+		CommandBuffer other = new CommandBuffer();
+		cam.AddCommandBuffer(CameraEvent.BeforeForwardOpaque, other);
+		TestScene.Frames(3);
+
+		CommandBuffer[] buffers = cam.GetCommandBuffers(CameraEvent.BeforeForwardOpaque);
+		Assert.Contains(other, buffers);
+		CommandBuffer shadow = Assert.Single(buffers, b => b.name == "Shadow Render");
+		Assert.DoesNotContain("ReleaseTemporaryRT", shadow.commands);
+		Assert.Contains("ReleaseTemporaryRT", Assert.Single(cam.GetCommandBuffers(CameraEvent.AfterEverything)).commands);
 	}
 
 	[Fact]
@@ -192,5 +209,24 @@ public class GameRulesTests {
 
 		Assert.Equal(score, gameManager.score.text);
 		Assert.True(candy == null);
+	}
+
+	// Off for 30 frames, on over 15, on for 30, off over 15: the switch fades both ways.
+	[Fact]
+	public void ACandyFadesOnAndOffWithoutAJump(){
+		StartStopped();
+		CandyBehaviour candy = TestScene.Get<CandyBehaviour>("Candy");
+		Material mat = candy.GetComponent<MeshRenderer>().material;
+		candy.StartCandy(10f);
+		float last = 0f, highest = 0f;
+		for(int i = 0; i < 120; i++){
+			TestScene.Frames(1);
+			float t = mat.GetFloat("_ParameterT");
+			Assert.True(Mathf.Abs(t - last) < 0.1f, "frame " + i + ": " + last + " to " + t);
+			highest = Mathf.Max(highest, t);
+			last = t;
+		}
+		Assert.Equal(1f, highest);
+		Assert.Equal(0f, last);
 	}
 }

@@ -13,11 +13,13 @@ public class MeshSceneTests {
 	[Fact]
 	public void SpaceCutsTheCubeIntoTwoClosedHalvesThatCutAgain(){
 		TestScene.Start("mesh");
+		Material mat = TestScene.Get<Cut>("Cut").mat;
 		TestScene.Frames(1);
 		Press(KeyCode.Space);
 		Cut[] halves = Object.FindObjectsOfType<Cut>();
 		Assert.Equal(2, halves.Length);
 		foreach(Cut half in halves){
+			Assert.Same(mat, half.GetComponent<MeshRenderer>().sharedMaterial);
 			List<Vector3> c = Corners(half.gameObject);
 			float side = System.Math.Sign(c.Sum(p => p.y));
 			Assert.All(c, p => Assert.True(p.y * side > -1e-5f));
@@ -30,6 +32,22 @@ public class MeshSceneTests {
 		Cut[] quarters = Object.FindObjectsOfType<Cut>();
 		Assert.Equal(4, quarters.Length);
 		Assert.All(quarters, q => Assert.True(Flux(Corners(q.gameObject)).magnitude < 1e-4f));
+		Assert.All(quarters, q => Assert.Same(mat, q.GetComponent<MeshRenderer>().sharedMaterial));
+	}
+
+	[Fact]
+	public void AScaledCubeCutsIntoHalvesOfItsOwnSize(){
+		TestScene.Start("mesh");
+		Named("Cut").transform.localScale = new Vector3(2f, 1f, 1f);
+		TestScene.Frames(1);
+		Press(KeyCode.Space);
+		Cut[] halves = Object.FindObjectsOfType<Cut>();
+		Assert.Equal(2, halves.Length);
+		foreach(Cut half in halves){
+			List<Vector3> c = Corners(half.gameObject);
+			Assert.Equal(2f, c.Max(p => p.x) - c.Min(p => p.x), 4);
+			Assert.Equal(7f, Area(c), 3);
+		}
 	}
 
 	[Fact]
@@ -41,9 +59,11 @@ public class MeshSceneTests {
 		System.Array.Reverse(example.vertices2D);
 		TestScene.Frames(1);
 		Assert.Equal(3f, Area(Corners(example.gameObject)), 4);
+		Mesh before = example.GetComponent<MeshFilter>().sharedMesh;
 		example.vertices2D = new Vector2[] { Vector2.zero, Vector2.one };
 		TestScene.Frames(1);
 		Assert.Empty(Corners(example.gameObject));
+		Assert.True(before == null, "the mesh of the frame before is left");
 	}
 
 	[Fact]
@@ -102,6 +122,20 @@ public class MeshSceneTests {
 	}
 
 	[Fact]
+	public void ASecondPressExplodesFromWhereTheObjectIsThen(){
+		TestScene.Start("mesh");
+		Transform t = Named("Explosion").transform;
+		TestScene.Frames(1);
+		Press(KeyCode.A);
+		TestScene.Frames(670);
+		t.position = new Vector3(4f, 0f, 0f);
+		t.rotation = Quaternion.identity;
+		Press(KeyCode.A);
+		TestScene.Frames(120);
+		Assert.True(t.position.x > 10f && Mathf.Abs(t.position.y) < 1e-4f, "at " + t.position);
+	}
+
+	[Fact]
 	public void EveryTriangleFliesOutAlongItsNormalShrinkingUntilMaxVelTime(){
 		TestScene.Start("mesh");
 		GameObject go = Named("ExplodeTriangles");
@@ -157,14 +191,12 @@ public class MeshSceneTests {
 		for(int i = 0; i < 3; i++) t[i] = new Vector3(i, (i == lone ? 3f : -1f) * s, i * i);
 		GameObject go = new GameObject("Triangle");
 		go.AddComponent<MeshFilter>().mesh = new Mesh { vertices = t, triangles = new[] { 0, 1, 2 } };
-		Cut cut = go.AddComponent<Cut>();
-		typeof(Cut).GetMethod("Divide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cut, null);
+		Mesh[] parts = Divide(go.AddComponent<Cut>());
 		Vector3 normal = Vector3.Cross(t[1] - t[0], t[2] - t[0]);
 		float area = 0f;
 		int[] counts = new int[2];
 		for(int m = 0; m < 2; m++){
-			Mesh part = (Mesh)typeof(Cut).GetField(m == 0 ? "mesh1" : "mesh2", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cut);
-			List<Vector3> c = part == null ? new List<Vector3>() : new List<Vector3>(part.vertices);
+			List<Vector3> c = parts[m] == null ? new List<Vector3>() : new List<Vector3>(parts[m].vertices);
 			Assert.All(c, p => Assert.True(p.y * (m == 0 ? 1f : -1f) > -1e-5f));
 			for(int i = 0; i < c.Count; i += 3) Assert.True(Vector3.Dot(Vector3.Cross(c[i + 1] - c[i], c[i + 2] - c[i]), normal) > 0f);
 			area += Area(c);
@@ -173,6 +205,47 @@ public class MeshSceneTests {
 		Assert.Equal(normal.magnitude / 2f, area, 4);
 		Assert.Equal(lone < 0 ? 0 : loneAbove ? 3 : 6, counts[0]);
 		Assert.Equal(lone < 0 ? 3 : loneAbove ? 6 : 3, counts[1]);
+	}
+
+	/// Prisms cut across their axis: one of 64 sides makes an outline of 128 segments, three in one mesh make
+	/// three outlines. Each is capped, so both halves come out closed.
+	[Theory]
+	[InlineData(64, 1)]
+	[InlineData(4, 3)]
+	public void CutCapsEveryOutlineHoweverLongOrMany(int sides, int prisms){
+		Host.Reset();
+		List<Vector3> corners = new List<Vector3>();
+		Vector3 up = Vector3.up * 0.5f;
+		for(int p = 0; p < prisms; p++){
+			Vector3 center = new Vector3(3f * p, 0f, 0f);
+			for(int s = 0; s < sides; s++){
+				Vector3 a = center + Rim(s, sides), b = center + Rim(s + 1, sides);
+				corners.AddRange(new[] { a - up, b + up, b - up, a - up, a + up, b + up, center + up, b + up, a + up, center - up, a - up, b - up });
+			}
+		}
+		int[] triangles = new int[corners.Count];
+		for(int i = 0; i < triangles.Length; i++) triangles[i] = i;
+		GameObject go = new GameObject("Prisms");
+		go.AddComponent<MeshFilter>().mesh = new Mesh { vertices = corners.ToArray(), triangles = triangles };
+
+		Mesh[] parts = Divide(go.AddComponent<Cut>());
+
+		foreach(Mesh part in parts){
+			List<Vector3> c = new List<Vector3>(part.vertices);
+			Assert.True(Flux(c).magnitude < 1e-3f, "open: " + Flux(c));
+			Assert.Equal(Area(corners) / 2f + prisms * sides * Mathf.Sin(2f * Mathf.PI / sides) / 2f, Area(c), 3);
+		}
+	}
+
+	static Vector3 Rim(int s, int sides){
+		float angle = 2f * Mathf.PI * s / sides;
+		return new Vector3(Mathf.Cos(angle), 0f, Mathf.Sin(angle));
+	}
+
+	/// Cut's two halves of the object's mesh, world-space plane y = 0 unless set otherwise.
+	static Mesh[] Divide(Cut cut){
+		typeof(Cut).GetMethod("Divide", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(cut, null);
+		return System.Array.ConvertAll(new[] { "mesh1", "mesh2" }, m => (Mesh)typeof(Cut).GetField(m, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(cut));
 	}
 
 	/// Clockwise triangles (as Example's camera sees them) covering the polygon, whatever its winding.

@@ -51,6 +51,17 @@ public class ServicesTests {
 		Assert.Equal(loop, source != null);
 	}
 
+	// A reloaded scene brings its audio manager again: the one that lives on stays in charge.
+	[Fact]
+	public void ASecondAudioManagerGivesWayToTheOneThatLivesOn(){
+		AudioManager audio = Audio();
+		TestScene.Frames(1);
+		UnityEngine.Object.Instantiate(audio.gameObject);
+		TestScene.Frames(1);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioManager>());
+		Assert.Same(audio, GameDataSingleton.GetInstance.audioManager);
+	}
+
 	[Fact]
 	public void MusicPlaysStopsAndPausesAtOnce(){
 		AudioManager audio = Audio();

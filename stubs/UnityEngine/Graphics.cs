@@ -254,7 +254,7 @@ namespace UnityEngine {
 	/// A pinhole camera looking along its forward axis with a 60 degree vertical field of view.
 	public class Camera : Behaviour {
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		readonly List<CommandBuffer> commandBuffers = new List<CommandBuffer>();
+		readonly Dictionary<CameraEvent, List<CommandBuffer>> commandBuffers = new Dictionary<CameraEvent, List<CommandBuffer>>();
 
 		/// The first enabled camera of the scene.
 		public static Camera main {
@@ -280,16 +280,20 @@ namespace UnityEngine {
 			return new Vector3((p.x / (p.z * Tan * Aspect) + 1f) * 0.5f * Screen.width, (p.y / (p.z * Tan) + 1f) * 0.5f * Screen.height, p.z);
 		}
 
-		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer){ commandBuffers.Add(buffer); }
-		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer){ commandBuffers.Remove(buffer); }
-		public void RemoveAllCommandBuffers(){ commandBuffers.Clear(); }
-		public CommandBuffer[] GetCommandBuffers(CameraEvent evt){ return commandBuffers.ToArray(); }
+		List<CommandBuffer> Buffers(CameraEvent evt){
+			if(!commandBuffers.ContainsKey(evt)) commandBuffers[evt] = new List<CommandBuffer>();
+			return commandBuffers[evt];
+		}
+
+		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer){ Buffers(evt).Add(buffer); }
+		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer){ Buffers(evt).Remove(buffer); }
+		public CommandBuffer[] GetCommandBuffers(CameraEvent evt){ return Buffers(evt).ToArray(); }
 	}
 }
 
 namespace UnityEngine.Rendering {
 
-	public enum CameraEvent { BeforeForwardOpaque }
+	public enum CameraEvent { BeforeForwardOpaque, AfterEverything }
 
 	/// Records its commands by name; nothing is drawn.
 	public class CommandBuffer {

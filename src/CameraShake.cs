@@ -25,9 +25,9 @@ public class CameraShake : MonoBehaviour {
 		isShaking = false;
 	}
 	
-	void MoveCamera()
+	void MoveCamera(Vector2 axis)
 	{
-		Vector2 newDisplacementXy = new Vector2(speedDisplacement.x * dirDisplacement.x, speedDisplacement.y * dirDisplacement.y) * Time.deltaTime;
+		Vector2 newDisplacementXy = new Vector2(speedDisplacement.x * dirDisplacement.x * axis.x, speedDisplacement.y * dirDisplacement.y * axis.y) * Time.deltaTime;
 
 		myTr.Translate(newDisplacementXy);
 	}
@@ -74,7 +74,7 @@ public class CameraShake : MonoBehaviour {
 		{
 			if(myTr.position.x < initPosition.x + maxDisplacement.x)
 			{
-				MoveCamera();
+				MoveCamera(Vector2.right);
 			}
 			else
 			{
@@ -85,7 +85,7 @@ public class CameraShake : MonoBehaviour {
 		{
 			if(myTr.position.x > initPosition.x - maxDisplacement.x)
 			{
-				MoveCamera();
+				MoveCamera(Vector2.right);
 			}
 			else
 			{
@@ -100,7 +100,7 @@ public class CameraShake : MonoBehaviour {
 		{
 			if(myTr.position.y < initPosition.y + maxDisplacement.y)
 			{
-				MoveCamera();
+				MoveCamera(Vector2.up);
 			}
 			else
 			{
@@ -111,7 +111,7 @@ public class CameraShake : MonoBehaviour {
 		{
 			if(myTr.position.y > initPosition.y - maxDisplacement.y)
 			{
-				MoveCamera();
+				MoveCamera(Vector2.up);
 			}
 			else
 			{

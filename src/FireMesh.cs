@@ -45,6 +45,7 @@ public class FireMesh : MonoBehaviour
 
     void OnEnable()
     {
+        Destroy(_mesh);
         _mesh = new Mesh();
         _vs = new Vector3[2 * N];
         _inds = new int[6 * (N - 1)];
@@ -82,7 +83,7 @@ public class FireMesh : MonoBehaviour
             for (int j = subdivSize * i; j < subdivSize * (i + 1); j++)
             {
                 float aux = 1.0f * (j - subdivSize * i);
-                aux /= subdivSize - 2;
+                aux /= subdivSize - 1;
                 _uvs[2 * j] = new Vector2(aux, 0f);
                 _uvs[2 * j + 1] = new Vector2(aux, 1f);
             }

@@ -21,6 +21,7 @@ public class FireMesh_ : MonoBehaviour
 
     void OnEnable()
     {
+        Destroy(_mesh);
         _mesh = new Mesh();
         _vs = new Vector3[2 * N];
         _inds = new int[6 * (N - 1)];
@@ -62,7 +63,7 @@ public class FireMesh_ : MonoBehaviour
 
             for (int i = 0; i < N; i++)
             {
-                float changeTime = lengthCurve * 1f * i / (_vs.Length);
+                float changeTime = lengthCurve * 1f * i / (N - 1);
                 float theta = t - changeTime + offsetTheta;
                 float psi = 0.25f + slopeTheta * (t - changeTime);
 

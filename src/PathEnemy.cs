@@ -70,6 +70,8 @@ public class PathEnemy : MonoBehaviour {
 
         if (life > 2f)
         {
+            Destroy(mesh);
+            Destroy(GetComponent<MeshRenderer>().material);
             Destroy(this.gameObject);
         }
 	}

@@ -20,6 +20,7 @@ public class RaysOverSphere : MonoBehaviour {
 
     private void OnEnable()
     {
+        Destroy(mesh);
         mesh = new Mesh();
         vs = new List<Vector3>();
         inds = new List<int>();

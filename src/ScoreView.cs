@@ -154,6 +154,11 @@ public class ScoreView : View
 		// Playing init sound
 		GameDataSingleton.GetInstance.audioManager.Play(grantCoinsInitAClip, Vector2.zero, false);
 
+		// A count that AddCoins stopped before its end leaves its loop sound playing
+		if (loopCoins != null)
+		{
+			Destroy(loopCoins.gameObject);
+		}
 		loopCoins = null;
 
 		while(startCoins + 1f < GameDataSingleton.GetInstance.TotalCurrency ){

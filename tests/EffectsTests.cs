@@ -138,7 +138,7 @@ public class EffectsTests {
 				spawned.Add(e);
 				frames.Add(frame);
 			}
-			if(life == null && spawned.Count > 0) life = spawned[0].GetComponent<MeshRenderer>().material;
+			if((object)life == null && spawned.Count > 0) life = spawned[0].GetComponent<MeshRenderer>().material;
 		}
 
 		// One second's wait, then a frame's yield.

@@ -134,6 +134,7 @@ namespace Test
             if(instance != null && instance != this)
             {
                 Destroy(this.gameObject);
+                return;
             }
             instance = this;
             Playing = false;
@@ -568,7 +569,6 @@ namespace Test
                 endingDragon = true;
                 chrysalisPlayer.gameObject.SetActive(true);
                 chrysalisPlayer.AnimChrysalis();
-                endingDragon = false;
             }
         }
     }

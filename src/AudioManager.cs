@@ -194,6 +194,7 @@ public class AudioManager : MonoBehaviour {
 			if(instant)
 			{
 				EnableAudioListener();
+				sourceMusic.volume = sourceMusicVolume;
 				sourceMusic.Play();
 			}
 			else
@@ -210,6 +211,7 @@ public class AudioManager : MonoBehaviour {
 			if(instant)
 			{
 				EnableAudioListener();
+				sourceMusic.volume = sourceMusicVolume;
 				sourceMusic.Play();
 			}
 			else

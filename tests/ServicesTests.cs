@@ -97,6 +97,8 @@ public class ServicesTests {
 		Assert.True(audio.sourceMusic.isPlaying && AudioListener.volume == 1f);
 		TestScene.Frames(framesOut / 2 + 1);
 		Assert.True(!audio.sourceMusic.isPlaying && audio.sourceMusic.volume == 0f && AudioListener.volume == 0f);
+		audio.PlayMusic(true);
+		Assert.Equal(0.8f, audio.sourceMusic.volume);
 	}
 
 	[Fact]

@@ -40,18 +40,12 @@ public class AudioManager : MonoBehaviour {
 	//public sonido
 	public AudioSource Play(AudioClip clip, Transform emitter, bool loop = false)
 	{
-
-		float v = 1.0f;
-		float p = 1.0f;
-
-		return Play (clip, emitter, v, p, loop);
+		return Play (clip, emitter, 1.0f, 1.0f, loop);
 	}
 
 	public AudioSource Play(AudioClip clip, Transform emitter, float volume, bool loop = false)
 	{
-		float p = 1.0f;
-
-		return Play (clip, emitter, volume, p, loop);
+		return Play (clip, emitter, volume, 1.0f, loop);
 	}
 
 	public AudioSource Play(AudioClip clip, Transform emitter, float volume, float pitch, bool loop = false)
@@ -84,18 +78,12 @@ public class AudioManager : MonoBehaviour {
 
 	public AudioSource Play(AudioClip clip, Vector3 point, bool loop = false)
 	{
-
-		float v = 1.0f;
-		float p = 1.0f;
-
-		return Play (clip, point, v, p, loop);
+		return Play (clip, point, 1.0f, 1.0f, loop);
 	}
 
 	public AudioSource Play(AudioClip clip, Vector3 point, float volume, bool loop = false)
 	{
-		float p = 1.0f;
-
-		return Play (clip, point, volume, p, loop);
+		return Play (clip, point, volume, 1.0f, loop);
 	}
 
 	public AudioSource Play(AudioClip clip, Vector3 point, float volume, float pitch, bool loop = false)

@@ -85,8 +85,6 @@ public class CandyBehaviour : MonoBehaviour {
 			time = 0f;
 			while(time < transitionTime)
 			{
-				float factor = animSwitch.Evaluate(time / transitionTime);
-
 				UpdateMaterial(time / transitionTime);
 
 				time += Time.deltaTime;
@@ -105,8 +103,6 @@ public class CandyBehaviour : MonoBehaviour {
 			time = 0f;
 			while(time < transitionTime)
 			{
-				float factor = animSwitch.Evaluate(time / transitionTime);
-
 				UpdateMaterial(1f - time / transitionTime);
 
 				time += Time.deltaTime;

@@ -62,10 +62,9 @@ public class ChrysalisPlayer : MonoBehaviour {
 			dimI++;
 		}
 
-		int index = 0;
 		for (int i = 0; i < dimI ; i++) {
 			for (int j = 0; j < dimJ ; j++) {
-				intensityNormal.Add(UnityEngine.Random.Range(2, 10)/8f);
+				intensityNormal.Add(Random.Range(2, 10)/8f);
 				if(i!=dimI-1)
 				{
 					float id = Random.value/(dimJ*dimI) + 1f * (j+dimJ*i) / (dimI * dimJ);

@@ -28,8 +28,7 @@ public class Cut : MonoBehaviour {
 			Divide();			
 			if(mesh1 != null){
 				GameObject obj = new GameObject();
-				MeshFilter m = obj.AddComponent<MeshFilter>();
-				m.mesh = mesh1;
+				obj.AddComponent<MeshFilter>().mesh = mesh1;
 				obj.AddComponent<MeshRenderer>().sharedMaterial = mat;
 				obj.AddComponent<Cut>();
 				obj.GetComponent<Cut>().planeNormalParameters = planeNormalParameters;
@@ -41,8 +40,7 @@ public class Cut : MonoBehaviour {
 			}
 			if(mesh2 != null){
 				GameObject obj = new GameObject();
-				MeshFilter m = obj.AddComponent<MeshFilter>();
-				m.mesh = mesh2;			
+				obj.AddComponent<MeshFilter>().mesh = mesh2;
 				obj.AddComponent<MeshRenderer>().sharedMaterial = mat;
 				obj.AddComponent<Cut>();
 				obj.GetComponent<Cut>().planeNormalParameters = planeNormalParameters;

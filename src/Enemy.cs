@@ -61,11 +61,9 @@ public class Enemy : MonoBehaviour
 
 		animMoveTime = animMoveTime - time;
 		time = 0;
-		Vector3 iniPos = initialPosition;
-		Vector3 endPos = endPosition;
 		while(time < animMoveTime)
 		{			
-			transform.position = Vector3.Lerp(iniPos, endPos, animMove.Evaluate(time/animMoveTime));
+			transform.position = Vector3.Lerp(initialPosition, endPosition, animMove.Evaluate(time/animMoveTime));
 			time += Time.deltaTime;
 			yield return null;
 		}

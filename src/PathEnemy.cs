@@ -20,7 +20,7 @@ public class PathEnemy : MonoBehaviour {
 	void OnEnable () 
     {
         life = 0f;
-        vel = Random.Range(1, 5) / 1f;
+        vel = Random.Range(1, 5);
         lenghtLine *= Random.Range(1, 6) / 3f;
 
         mesh = new Mesh();

@@ -5,7 +5,7 @@ public class SplitNow : MonoBehaviour {
 	public Splitable[] splitables;
 
 	void Update () {
-		splitables = FindObjectsOfType<Splitable>() as Splitable[];
+		splitables = FindObjectsOfType<Splitable>();
 		
 		if(Input.GetKeyDown(KeyCode.Space)) {
 			foreach (Splitable splitable in splitables) {

@@ -40,7 +40,7 @@ public class CurveManager : MonoBehaviour {
 		for (int i = 1; i < pointsInLength+1; i++) {
 			// The step is lengthCurve/pointsInLength, for example 10/20 = 0.5. A negative result
 			// means this step crosses back into the previous arc.
-			float sinceLastChangeTime = vertices [i - 1].sinceLastChangeTime - 1 * lengthCurve / pointsInLength;
+			float sinceLastChangeTime = vertices [i - 1].sinceLastChangeTime - lengthCurve / pointsInLength;
 			if (sinceLastChangeTime < 0) {
 				// Adding Length-1 and taking the modulo steps the index back by one with
 				// wraparound. With Length 3, index 0 becomes 2.
@@ -55,7 +55,7 @@ public class CurveManager : MonoBehaviour {
 				vertices [i].orientation = orientation;
 				// This is the time left in the previous arc. With arc time 2, step 0.5 and a
 				// predecessor at 0.2, the result is 2 - 0.3 = 1.7.
-				vertices [i].sinceLastChangeTime = ManagersSingleton.Instance.gameManager.sphereParameters [changeIndex].time - (1 * lengthCurve / pointsInLength - vertices [i - 1].sinceLastChangeTime);
+				vertices [i].sinceLastChangeTime = ManagersSingleton.Instance.gameManager.sphereParameters [changeIndex].time - (lengthCurve / pointsInLength - vertices [i - 1].sinceLastChangeTime);
 				// The +0.5 undoes the -0.5 that UpdateRadiusAndCenter applies at each arc change.
 				vertices [i].discreteLocalTime = vertices [i - 1].discreteLocalTime + 0.5f - orientation * ManagersSingleton.Instance.gameManager.sphereParameters [changeIndex].time;
 				vertices [i].discreteGlobalTime = vertices [i - 1].discreteGlobalTime - ManagersSingleton.Instance.gameManager.sphereParameters [changeIndex].time;
@@ -78,12 +78,12 @@ public class CurveManager : MonoBehaviour {
 				vertices [i].radius = vertices [i - 1].radius;
 				vertices [i].orientation = vertices [i - 1].orientation;
 				
-				vertices [i].globalTime = vertices [i - 1].globalTime - 1 * lengthCurve * 1 / pointsInLength;
+				vertices [i].globalTime = vertices [i - 1].globalTime - lengthCurve / pointsInLength;
 				// The running orientation equals the predecessor's orientation in this branch.
-				vertices [i].localTime = vertices [i - 1].localTime - orientation * lengthCurve * 1 / pointsInLength;
+				vertices [i].localTime = vertices [i - 1].localTime - orientation * lengthCurve / pointsInLength;
 				vertices [i].discreteLocalTime = vertices [i - 1].discreteLocalTime;
 				vertices [i].discreteGlobalTime = vertices [i - 1].discreteGlobalTime;
-				vertices [i].sinceLastChangeTime = vertices [i - 1].sinceLastChangeTime - 1 * lengthCurve * 1 / pointsInLength;
+				vertices [i].sinceLastChangeTime = vertices [i - 1].sinceLastChangeTime - lengthCurve / pointsInLength;
 				vertices [i].changeIndex = vertices [i - 1].changeIndex;
 				if(ManagersSingleton.Instance.gameManager.sphereParameters [changeIndex].time >= 1){
 					vertices [i].discreteCurrentDepth = vertices [i - 1].discreteCurrentDepth;
@@ -113,7 +113,6 @@ public class CurveManager : MonoBehaviour {
 		
         v2.z = 0;
         Vector3 vec3 = Vector3.Cross(vec, v2);
-		Vector3 fv = MathHelper.CurveOffset(vertices[pointsInLength / 2].localTime, vertices[pointsInLength / 2].currentDepth, 0, vertices[pointsInLength / 2].radius) + vertices[pointsInLength / 2].center;
 	
 		// The loop runs to pointsInCircle inclusive, so the first and last points coincide.
 		for (int i = 0; i < pointsInCircle + 1; i++) {

@@ -198,7 +198,7 @@ namespace Test
 
         private IEnumerator WaitForTutorial(float time, int nextStep)
         {
-            yield return new UnityEngine.WaitForSeconds(time);
+            yield return new WaitForSeconds(time);
             boxTutorial.delay = 0f;
             boxTutorial.PlayReverse();
             stepTutorial = nextStep;
@@ -206,7 +206,7 @@ namespace Test
 
         private IEnumerator WaitForNewText(int step)
         {
-            yield return new UnityEngine.WaitForSeconds(1.5f);
+            yield return new WaitForSeconds(1.5f);
             boxTutorial.PlayForward();
             stepsText[0].SetActive(false);
             if (step == 2)

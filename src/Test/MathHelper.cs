@@ -1,22 +1,24 @@
+using UnityEngine;
+
 namespace Test
 {
     public static class MathHelper
     {
-        public static UnityEngine.Vector3 Curve(float t, float radius)
+        public static Vector3 Curve(float t, float radius)
         {
-            UnityEngine.Vector3 p = new UnityEngine.Vector3(UnityEngine.Mathf.Cos(t * 2f * UnityEngine.Mathf.PI), UnityEngine.Mathf.Sin(t * 2 * UnityEngine.Mathf.PI), 0f);
+            Vector3 p = new Vector3(Mathf.Cos(t * 2f * Mathf.PI), Mathf.Sin(t * 2 * Mathf.PI), 0f);
             return radius * p;
         }
 
-        public static UnityEngine.Vector3 CurveOffset(float t, float depthAngle, float depthOffset, float radius)
+        public static Vector3 CurveOffset(float t, float depthAngle, float depthOffset, float radius)
         {
-            UnityEngine.Vector3 p = new UnityEngine.Vector3(UnityEngine.Mathf.Cos(t * 2f * UnityEngine.Mathf.PI), UnityEngine.Mathf.Sin(t * 2 * UnityEngine.Mathf.PI), 1.0f * UnityEngine.Mathf.Cos(depthAngle * UnityEngine.Mathf.PI) + depthOffset);
+            Vector3 p = new Vector3(Mathf.Cos(t * 2f * Mathf.PI), Mathf.Sin(t * 2 * Mathf.PI), 1.0f * Mathf.Cos(depthAngle * Mathf.PI) + depthOffset);
             return radius * p;
         }
         
-        public static UnityEngine.Vector3 DerivateCurve(float t)
+        public static Vector3 DerivateCurve(float t)
         {
-            return new UnityEngine.Vector3(-UnityEngine.Mathf.Sin(t * 2f * UnityEngine.Mathf.PI), UnityEngine.Mathf.Cos(t * 2f * UnityEngine.Mathf.PI), 0f);
+            return new Vector3(-Mathf.Sin(t * 2f * Mathf.PI), Mathf.Cos(t * 2f * Mathf.PI), 0f);
         }
     }
 }

@@ -55,25 +55,25 @@ public class AudioManager : MonoBehaviour {
 			soundGameObject.transform.position = emitter.position;
 			soundGameObject.transform.parent = emitter;
 
-			AudioSource audioSource2 = soundGameObject.AddComponent <AudioSource>();
+			AudioSource audioSource = soundGameObject.AddComponent <AudioSource>();
 
-			audioSource2.clip = clip;
+			audioSource.clip = clip;
 
-			audioSource2.volume = volume;
-			audioSource2.pitch = pitch;
+			audioSource.volume = volume;
+			audioSource.pitch = pitch;
 
 			if(loop) 
 			{
-				audioSource2.loop = loop;
+				audioSource.loop = loop;
 			} 
 			else 
 			{
 				Destroy (soundGameObject, clip.length);
 			}
 
-			audioSource2.Play ();
+			audioSource.Play ();
 
-			return audioSource2;
+			return audioSource;
 	}
 
 	public AudioSource Play(AudioClip clip, Vector3 point, bool loop = false)
@@ -91,25 +91,25 @@ public class AudioManager : MonoBehaviour {
 			GameObject soundGameObject = new GameObject ("Audio: " + clip.name);
 			soundGameObject.transform.position = point;
 
-			AudioSource audioSource2 = soundGameObject.AddComponent <AudioSource>();
+			AudioSource audioSource = soundGameObject.AddComponent <AudioSource>();
 
-			audioSource2.clip = clip;
+			audioSource.clip = clip;
 
-			audioSource2.volume = volume;
-			audioSource2.pitch = pitch;
+			audioSource.volume = volume;
+			audioSource.pitch = pitch;
 
 			if(loop) 
 			{
-				audioSource2.loop = loop;
+				audioSource.loop = loop;
 			} 
 			else 
 			{
 				Destroy(soundGameObject, clip.length);
 			}
 
-			audioSource2.Play ();
+			audioSource.Play ();
 
-			return audioSource2;
+			return audioSource;
 	}
 
 	private void DisableAudioListener()
@@ -249,7 +249,7 @@ public class AudioManager : MonoBehaviour {
 		float currentTransitionTime = 0;
 		bool finished = false;
 		
-		float InitialVolume = audioSource.volume;
+		float initialVolume = audioSource.volume;
 		
 		while(!finished)
 		{
@@ -271,7 +271,7 @@ public class AudioManager : MonoBehaviour {
 			}
 			else
 			{
-				audioSource.volume = (InitialVolume) - (currentTimeEvaluate*(InitialVolume));
+				audioSource.volume = (initialVolume) - (currentTimeEvaluate*(initialVolume));
 				if(Time.timeScale == 0)
 				{
 					currentTransitionTime += manualGainTTime;

@@ -35,11 +35,11 @@ public class ChrysalisPlayer : MonoBehaviour {
 	public AudioClip Chrysalis;
 	public AudioClip Explode;
 
-	private Material m;
+	private Material material;
 
 	public void StartChrysalis()
 	{
-		m = GetComponent<MeshRenderer> ().material;
+		material = GetComponent<MeshRenderer> ().material;
 
 		mesh = new Mesh();
 		uvs = new List<Vector3> ();
@@ -128,7 +128,7 @@ public class ChrysalisPlayer : MonoBehaviour {
 			ChrysalisedPlayer ();		
 			gameManager.velCurve = Mathf.Lerp(vel, 0f, slowDownVelAnim.Evaluate(t));
 			gameManager.NormalUpdateDragon ();
-			m.SetFloat ("_UTime", time / showGraduallyTime);
+			material.SetFloat ("_UTime", time / showGraduallyTime);
 			time += Time.deltaTime;
 			yield return null;
 		}

@@ -235,26 +235,26 @@ public class Cut : MonoBehaviour {
 		Gizmos.color = Color.green;
 		Gizmos.DrawLine(planePoint, planePoint+planeNormal);
 		Gizmos.DrawSphere(planePoint + planeNormal, 0.04f);
-		Vector3 tessel;
+		Vector3 tangent;
 		if(planeNormal.x!=0 || planeNormal.y!=0){
-			tessel = new Vector3(planeNormal.y,-planeNormal.x,0);
+			tangent = new Vector3(planeNormal.y,-planeNormal.x,0);
 		}
 		else if(planeNormal.y !=0 || planeNormal.z !=0){
-			tessel = new Vector3(0,planeNormal.z,-planeNormal.y);
+			tangent = new Vector3(0,planeNormal.z,-planeNormal.y);
 		}
 		else{
-			tessel = new Vector3(-planeNormal.z,0,planeNormal.y);
+			tangent = new Vector3(-planeNormal.z,0,planeNormal.y);
 		}
-		tessel.Normalize();
-		Vector3 tbitan = Vector3.Cross(tessel,planeNormal);
-		tbitan.Normalize();
+		tangent.Normalize();
+		Vector3 bitangent = Vector3.Cross(tangent,planeNormal);
+		bitangent.Normalize();
 
 		Gizmos.color = Color.red;
-		Gizmos.DrawLine(planePoint, tessel+planePoint);
-		Gizmos.DrawSphere(tessel + planePoint, 0.04f);
+		Gizmos.DrawLine(planePoint, tangent+planePoint);
+		Gizmos.DrawSphere(tangent + planePoint, 0.04f);
 		Gizmos.color = Color.blue;
-		Gizmos.DrawLine(planePoint, tbitan+planePoint);
-		Gizmos.DrawSphere(tbitan + planePoint, 0.04f);
+		Gizmos.DrawLine(planePoint, bitangent+planePoint);
+		Gizmos.DrawSphere(bitangent + planePoint, 0.04f);
 	}
 
 	bool CheckSidePlane(Vector3 p){
@@ -327,25 +327,25 @@ public class Cut : MonoBehaviour {
 		// A closed outline with segments left over ended on first again.
 		if(current == first) sort.RemoveAt(sort.Count-1);
 
-		// tessel is perpendicular to the normal, and tbitan completes the in-plane basis used to
+		// tangent is perpendicular to the normal, and bitangent completes the in-plane basis used to
 		// flatten the outline into 2D.
-		Vector3 tessel;
+		Vector3 tangent;
 		if(planeNormal.x!=0 || planeNormal.y!=0){
-			tessel = new Vector3(planeNormal.y,-planeNormal.x,0);
+			tangent = new Vector3(planeNormal.y,-planeNormal.x,0);
 		}
 		else if(planeNormal.y !=0 || planeNormal.z !=0){
-			tessel = new Vector3(0,planeNormal.z,-planeNormal.y);
+			tangent = new Vector3(0,planeNormal.z,-planeNormal.y);
 		}
 		else{
-			tessel = new Vector3(-planeNormal.z,0,planeNormal.y);
+			tangent = new Vector3(-planeNormal.z,0,planeNormal.y);
 		}
-		tessel.Normalize();
-		Vector3 tbitan = Vector3.Cross(tessel,planeNormal);
-		tbitan.Normalize();
+		tangent.Normalize();
+		Vector3 bitangent = Vector3.Cross(tangent,planeNormal);
+		bitangent.Normalize();
 
 		Vector2[] vs2 =  new Vector2[sort.Count];
 		for(int i=0;i<sort.Count;i++){
-			vs2[i] = new Vector2(Vector3.Dot(sort[i],tessel),Vector3.Dot(sort[i],tbitan));
+			vs2[i] = new Vector2(Vector3.Dot(sort[i],tangent),Vector3.Dot(sort[i],bitangent));
 		}
 
 		Triangulator tri = new Triangulator(vs2);

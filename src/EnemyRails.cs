@@ -75,12 +75,12 @@ public class EnemyRails : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		Vector4 pos;
-		pos = new Vector4 ();
-		pos.x = enemyRenderer.transform.position.x;
-		pos.y = enemyRenderer.transform.position.y;
-		pos.z = 0;
-		pos.w = 0;
-		GetComponent<MeshRenderer> ().material.SetVector ("_posEnemy", pos);
+		Vector4 enemyPosition;
+		enemyPosition = new Vector4 ();
+		enemyPosition.x = enemyRenderer.transform.position.x;
+		enemyPosition.y = enemyRenderer.transform.position.y;
+		enemyPosition.z = 0;
+		enemyPosition.w = 0;
+		GetComponent<MeshRenderer> ().material.SetVector ("_posEnemy", enemyPosition);
 	}
 }

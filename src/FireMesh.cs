@@ -14,7 +14,7 @@ public class FireMesh : MonoBehaviour
     private float[] _vel; //velocity per flame segment
     private float[] _offsetTheta;
     private float[] _slopeTheta;
-    private float[] _offsetParalaboid;
+    private float[] _offsetParaboloid;
 
     public enum FlameType
     {
@@ -56,7 +56,7 @@ public class FireMesh : MonoBehaviour
         _vel = new float[subdiv];
         _offsetTheta = new float[subdiv];
         _slopeTheta = new float[subdiv];
-        _offsetParalaboid = new float[subdiv];
+        _offsetParaboloid = new float[subdiv];
 
 
 
@@ -168,7 +168,7 @@ public class FireMesh : MonoBehaviour
             for (int i = 0; i < subdiv; i++)
             {
                 int subdivSize = N / subdiv;
-                float radii = 1.0f;
+                float radius = 1.0f;
                 for (int j = subdivSize * i; j < subdivSize * (i + 1); j++)
                 {
                     float changeTime = lengthCurve * 1.0f * (j - subdivSize * i) / (subdivSize - 1);
@@ -177,8 +177,8 @@ public class FireMesh : MonoBehaviour
 
                     Vector3 dpsi = EvaluateDerivateSphere(theta, psi, 0f, 1f, 0f, 0f);
 
-                    _vs[2 * j]     = EvaluateOnSphere(radii, theta, psi, 0f, 0f) + width * anim.Evaluate((_time[i] - changeTime) / maxTime) * dpsi;
-                    _vs[2 * j + 1] = EvaluateOnSphere(radii, theta, psi, 0f, 0f) - width * anim.Evaluate((_time[i] - changeTime) / maxTime) * dpsi;
+                    _vs[2 * j]     = EvaluateOnSphere(radius, theta, psi, 0f, 0f) + width * anim.Evaluate((_time[i] - changeTime) / maxTime) * dpsi;
+                    _vs[2 * j + 1] = EvaluateOnSphere(radius, theta, psi, 0f, 0f) - width * anim.Evaluate((_time[i] - changeTime) / maxTime) * dpsi;
                 }
                 
                 _time[i] += maxVel * _vel[i] * Time.deltaTime;
@@ -201,7 +201,7 @@ public class FireMesh : MonoBehaviour
         {
             _time[i] = Random.Range(-2.0f, 0.0f);
             _vel[i] = Random.Range(1.0f - randomVel, 1.0f + randomVel);
-            _offsetParalaboid[i] = Random.Range(0f, 2 * Mathf.PI);
+            _offsetParaboloid[i] = Random.Range(0f, 2 * Mathf.PI);
         }
 
         float time = 0.0f;
@@ -214,7 +214,7 @@ public class FireMesh : MonoBehaviour
                 {
                     float changeTime = lengthCurve * 1.0f * (j - subdivSize * i) / (subdivSize - 1);
 
-                    float randOffset = _offsetParalaboid[i];
+                    float randOffset = _offsetParaboloid[i];
                     float auxTime = _time[i] - changeTime + randOffset;
 
                     Vector3 tangent = new Vector3(-Mathf.Sin(10 * auxTime), Mathf.Cos(10 * auxTime), 1f);

@@ -55,7 +55,7 @@ public class FireMesh_ : MonoBehaviour
         StartCoroutine(ThrowFlame(Random.Range(-3f, 3f), Random.Range(-2f, 2f), maxVel * Random.Range(1.0f - randomVel, 1.0f + randomVel), Random.Range(0.5f, 1f)));
     }
 
-    IEnumerator ThrowFlame(float slopeTheta, float offsetTheta, float vel, float radii)
+    IEnumerator ThrowFlame(float slopeTheta, float offsetTheta, float vel, float radius)
     {
         float t = 0f;
         while (t < maxTime + lengthCurve * 1.5f)
@@ -69,8 +69,8 @@ public class FireMesh_ : MonoBehaviour
 
                 Vector3 dpsi = EvaluateDerivateSphere(theta, psi, 0f, 1f, 0f, 0f);
 
-                _vs[2 * i] = EvaluateOnSphere(radii, theta, psi, 0f, 0f) + width * anim.Evaluate((t - changeTime) / maxTime) * dpsi;
-                _vs[2 * i + 1] = EvaluateOnSphere(radii, theta, psi, 0f, 0f) - width * anim.Evaluate((t - changeTime) / maxTime) * dpsi;
+                _vs[2 * i] = EvaluateOnSphere(radius, theta, psi, 0f, 0f) + width * anim.Evaluate((t - changeTime) / maxTime) * dpsi;
+                _vs[2 * i + 1] = EvaluateOnSphere(radius, theta, psi, 0f, 0f) - width * anim.Evaluate((t - changeTime) / maxTime) * dpsi;
             }
             _mesh.vertices = _vs;
             t += vel * Time.deltaTime;
@@ -84,8 +84,8 @@ public class FireMesh_ : MonoBehaviour
             float theta = 0f;
             float psi = 0.25f;
 
-            _vs[2 * i] = EvaluateOnSphere(radii, theta, psi, 0f, 0f);
-            _vs[2 * i + 1] = EvaluateOnSphere(radii, theta, psi, 0f, 0f);
+            _vs[2 * i] = EvaluateOnSphere(radius, theta, psi, 0f, 0f);
+            _vs[2 * i + 1] = EvaluateOnSphere(radius, theta, psi, 0f, 0f);
         }
         _mesh.vertices = _vs;
         StartCoroutine(ThrowFlame(Random.Range(-3f, 3f), Random.Range(-2f, 2f), maxVel * Random.Range(1.0f - randomVel, 1.0f + randomVel), Random.Range(0.5f, 1f)));

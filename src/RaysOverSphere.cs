@@ -34,9 +34,9 @@ public class RaysOverSphere : MonoBehaviour {
             float theta = Random.value;
             float psi = Random.value;
 
-            float tm = timeRays * Random.value;
-            float tM = tm + durationRays;
-            tM = Mathf.Clamp(tM, 0f, timeRays);
+            float startTime = timeRays * Random.value;
+            float endTime = startTime + durationRays;
+            endTime = Mathf.Clamp(endTime, 0f, timeRays);
 
             Vector3 normal = PointInSphere(1f, Random.Range(0f, 1f), Random.Range(0f, 1f));
 
@@ -48,7 +48,7 @@ public class RaysOverSphere : MonoBehaviour {
             for (int i=0;i<numberPts;i++)
             {
                 vs.Add(PointInSphere(deltaR, theta, psi));
-                uvcol.Add(new Vector3(tm, tM, col));
+                uvcol.Add(new Vector3(startTime, endTime, col));
                 theta += step * Random.value;
                 psi += step * Random.value;
             }

@@ -186,8 +186,8 @@ public class ScoreView : View
 
 	public void ShareMedia()
 	{
-		int len = Random.Range(0, mediaMessage00.Length);
-		AlleTro.Bridge.startShareIntent(string.Empty, mediaMessage00[len] + GameDataSingleton.GetInstance.LastScore.ToString() + mediaMessage01[len]);
+		int index = Random.Range(0, mediaMessage00.Length);
+		AlleTro.Bridge.startShareIntent(string.Empty, mediaMessage00[index] + GameDataSingleton.GetInstance.LastScore.ToString() + mediaMessage01[index]);
 	}
 
 	private void OnQuitDialogComplete(bool result)

@@ -9,12 +9,12 @@ public class ShadowRender : MonoBehaviour
 	private CommandBuffer commandBuffer;
 	private CommandBuffer releaseBuffer;
 	private MeshRenderer tubeRenderer;
-	private int rtInt;
+	private int shadowTextureId;
 
 	void Awake()
 	{
         tubeRenderer = GetComponent<MeshRenderer>();
-		rtInt = Shader.PropertyToID("_ShadowTexture");
+		shadowTextureId = Shader.PropertyToID("_ShadowTexture");
 	}
 
 	void Cleanup()
@@ -50,15 +50,15 @@ public class ShadowRender : MonoBehaviour
 		commandBuffer.name = "Shadow Render";
 
 		// Create temporary shadow texture
-		commandBuffer.GetTemporaryRT(rtInt, -1, -1, 16, FilterMode.Bilinear, RenderTextureFormat.RGB565);
-		commandBuffer.SetRenderTarget(rtInt);
+		commandBuffer.GetTemporaryRT(shadowTextureId, -1, -1, 16, FilterMode.Bilinear, RenderTextureFormat.RGB565);
+		commandBuffer.SetRenderTarget(shadowTextureId);
 		commandBuffer.ClearRenderTarget(true, true, Color.black);
 
 		commandBuffer.DrawRenderer(tubeRenderer, mat);
 
 		// cleanup, once the camera has rendered all that samples the texture
 		releaseBuffer = new CommandBuffer();
-		releaseBuffer.ReleaseTemporaryRT(rtInt);
+		releaseBuffer.ReleaseTemporaryRT(shadowTextureId);
 		cam.AddCommandBuffer(CameraEvent.AfterEverything, releaseBuffer);
 
         cam.AddCommandBuffer(CameraEvent.BeforeForwardOpaque, commandBuffer);

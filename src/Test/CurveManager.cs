@@ -103,25 +103,25 @@ public class CurveManager : MonoBehaviour {
 	
 	void BuildCircleAroundVertex(ref List<Vector3> vs, int ind) {
         Vector3 v;
-		Vector3 cv = MathHelper.CurveOffset(vertices[ind].localTime, vertices[ind].currentDepth, 0, vertices[ind].radius) + vertices[ind].center;
-        // The tangent flips with orientation. v2 is its perpendicular in the xy plane, and vec3
+		Vector3 curvePoint = MathHelper.CurveOffset(vertices[ind].localTime, vertices[ind].currentDepth, 0, vertices[ind].radius) + vertices[ind].center;
+        // The tangent flips with orientation. normal is its perpendicular in the xy plane, and binormal
         // completes the ring frame.
-        Vector3 vec = vertices[ind].orientation * MathHelper.DerivateCurve(vertices[ind].localTime);
-        Vector3 v2;
-        v2.x = vec.y;
-        v2.y = -vec.x;
+        Vector3 tangent = vertices[ind].orientation * MathHelper.DerivateCurve(vertices[ind].localTime);
+        Vector3 normal;
+        normal.x = tangent.y;
+        normal.y = -tangent.x;
 		
-        v2.z = 0;
-        Vector3 vec3 = Vector3.Cross(vec, v2);
+        normal.z = 0;
+        Vector3 binormal = Vector3.Cross(tangent, normal);
 	
 		// The loop runs to pointsInCircle inclusive, so the first and last points coincide.
 		for (int i = 0; i < pointsInCircle + 1; i++) {
-			v = v2 * Mathf.Cos(2 * Mathf.PI * i / pointsInCircle);
-			v += vec3 * Mathf.Sin(2 * Mathf.PI * i / pointsInCircle);
+			v = normal * Mathf.Cos(2 * Mathf.PI * i / pointsInCircle);
+			v += binormal * Mathf.Sin(2 * Mathf.PI * i / pointsInCircle);
 			// The ring radius tapers along the tube. A widthCurve value of 1 collapses the ring to
 			// a point.
 			v *= tubeBuilder.widthTube * (1-widthCurve.Evaluate(1f*ind/pointsInLength));
-			v += cv;
+			v += curvePoint;
 		    vs.Add (v);
 		}
 

@@ -452,12 +452,12 @@ namespace Test
             float originalOri;
             GetPositionInCurve(finalT, out pos, out center, out originalOri);
             var tempEnemy = Instantiate(enemyPrefab, Vector3.zero, Quaternion.identity);
-            var script = tempEnemy.transform.GetChild(0).GetComponent<Enemy>();
-            script.gameManager = this;
-            script.StartEnemy(center, 2.0f * pos - center, finalT);
+            var enemy = tempEnemy.transform.GetChild(0).GetComponent<Enemy>();
+            enemy.gameManager = this;
+            enemy.StartEnemy(center, 2.0f * pos - center, finalT);
             //rail
-            var script2 = tempEnemy.transform.GetChild(1).GetComponent<EnemyRails>();
-            script2.GenerateEnemyRails(center, pos, originalOri);
+            var rails = tempEnemy.transform.GetChild(1).GetComponent<EnemyRails>();
+            rails.GenerateEnemyRails(center, pos, originalOri);
         }
 
         public void SpawnChangeCircle(Vector3 center)

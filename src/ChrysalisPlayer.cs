@@ -112,10 +112,10 @@ public class ChrysalisPlayer : MonoBehaviour {
 
 	public void AnimChrysalis()
 	{
-		StartCoroutine (GradualyShowChrysalis ());
+		StartCoroutine (GraduallyShowChrysalis ());
 	}
 
-	IEnumerator GradualyShowChrysalis()
+	IEnumerator GraduallyShowChrysalis()
 	{
 		GameDataSingleton.GetInstance.audioManager.Play(Chrysalis, Vector2.zero, 1f, gameManager.velCurve*2f, false);
 
